@@ -12,10 +12,13 @@ public class AdManager : MonoBehaviour
 
     void Start()
     {
-        // The first AdManager to start becomes Instance; later copies leave it unchanged.
+        // The first AdManager to start becomes Instance and shows the banner; later copies leave it
+        // unchanged.
         if(Instance == null)
         {
             Instance = this;
+            RequestBanner();
+            ShowBanner();
         }
     }
 
