@@ -140,8 +140,6 @@ namespace UnityEngine
         public static float Sin(float f) => (float)Math.Sin(f);
 
         public static float Abs(float f) => Math.Abs(f);
-
-        public static int Max(int a, int b) => Math.Max(a, b);
     }
 
     public static class Random

@@ -5,11 +5,11 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Collider : Component
+    public abstract class Collider : Component
     {
         public bool isTrigger;
 
-        internal virtual (Vector3 min, Vector3 max) box => (transform.position, transform.position);
+        internal abstract (Vector3 min, Vector3 max) box { get; }
     }
 
     public class BoxCollider : Collider

@@ -6,9 +6,6 @@ using Torletia;
 using UnityEngine;
 using Xunit;
 
-// The scripts keep static state across scenes, so the tests run one at a time.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 /// <summary>
 /// Each test starts the program afresh, loads the example's scene and plays it as a person would.
 /// </summary>

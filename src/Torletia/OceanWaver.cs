@@ -61,7 +61,7 @@ namespace Torletia
                     height += vertices[i].y;
                 }
                 Vector3 position = floater.t.position;
-                position.y = transform.position.y + height / Mathf.Max(1, floater.vertices.Count);
+                position.y = transform.position.y + height / floater.vertices.Count;
                 floater.t.position = position;
             }
         }
