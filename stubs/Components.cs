@@ -94,7 +94,7 @@ namespace UnityEngine
     }
 
     // Keeps the bools; once enabled for clipLength of scaled time it sends clipEvent, once, to the
-    // behaviours of its object.
+    // enabled behaviours of its object.
     public class Animator : Behaviour
     {
         public float clipLength;
@@ -120,13 +120,7 @@ namespace UnityEngine
             {
                 string message = clipEvent;
                 clipEvent = null;
-                foreach (Component c in gameObject.components.ToArray())
-                {
-                    if (c is MonoBehaviour)
-                    {
-                        Engine.Send(c, message);
-                    }
-                }
+                Engine.SendTo(gameObject, message);
             }
         }
     }

@@ -80,22 +80,26 @@ namespace UnityEngine
             }
 
             // Contacts: resting on a solid counts; a trigger needs a real overlap.
-            List<Collider> now = colliders.FindAll(c => c.gameObject != gameObject && Across(min, max, c.box)
-                && (c.isTrigger ? min.y < c.box.max.y && max.y > c.box.min.y : min.y <= c.box.max.y + 1e-4f && max.y >= c.box.min.y));
+            List<Collider> now = colliders.FindAll(c =>
+            {
+                var other = c.box;
+                return c.gameObject != gameObject && Across(min, max, other)
+                    && (c.isTrigger ? min.y < other.max.y && max.y > other.min.y : min.y <= other.max.y + 1e-4f && max.y >= other.min.y);
+            });
             List<Collider> before = contacts;
             contacts = now;
             foreach (Collider c in now)
             {
                 if (!before.Contains(c) && gameObject.activeInHierarchy)
                 {
-                    Send(c.isTrigger ? "OnTriggerEnter" : "OnCollisionEnter", c.isTrigger ? c : new Collision { gameObject = c.gameObject });
+                    Engine.SendTo(gameObject, c.isTrigger ? "OnTriggerEnter" : "OnCollisionEnter", c.isTrigger ? c : new Collision { gameObject = c.gameObject });
                 }
             }
             foreach (Collider c in before)
             {
                 if (c.isTrigger && !now.Contains(c) && !c.destroyed && c.gameObject.activeInHierarchy && gameObject.activeInHierarchy)
                 {
-                    Send("OnTriggerExit", c);
+                    Engine.SendTo(gameObject, "OnTriggerExit", c);
                 }
             }
         }
@@ -103,17 +107,6 @@ namespace UnityEngine
         internal void Forget()
         {
             contacts.Clear();
-        }
-
-        void Send(string message, object argument)
-        {
-            foreach (Component c in gameObject.components.ToArray())
-            {
-                if (c is MonoBehaviour b && b.live)
-                {
-                    Engine.Send(b, message, argument);
-                }
-            }
         }
 
         static bool Across(Vector3 min, Vector3 max, (Vector3 min, Vector3 max) other)
