@@ -37,8 +37,12 @@ public class AdManager : MonoBehaviour
     public void RequestInterstitial()
     {
         // Each request replaces the previous interstitial object, so only the latest one can be
-        // shown.
+        // shown; the previous one is destroyed to release its ad.
         string adUnitId = "YOUR_AD_UNIT_ID";
+        if (this.interstitial != null)
+        {
+            this.interstitial.Destroy();
+        }
         // Initialize an InterstitialAd.
         this.interstitial = new InterstitialAd(adUnitId);
         // Create an empty ad request.

@@ -250,6 +250,7 @@ public class GameManager : MonoBehaviour
         homeButton.gameObject.SetActive(true);
         switchButton.gameObject.SetActive(false);
         actionButton.gameObject.SetActive(false);
+        pauseAction.gameObject.SetActive(false);
         music.Stop();
         
         // Shows the ad loaded in Start when the count is a multiple of 3; the count goes up once

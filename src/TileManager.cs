@@ -307,13 +307,13 @@ public class TileManager : MonoBehaviour
         {
             return Color32.Lerp(a, b, (f - 0.48f) / 0.16f);
         }
-        else if (f < 0.7f)
+        else if (f < 0.8f)
         {
             return Color32.Lerp(b, c, (f - 0.64f) / 0.16f);
         }
         else
         {
-            return Color32.Lerp(c, d, (f - 0.7f) / 0.16f);
+            return Color32.Lerp(c, d, (f - 0.8f) / 0.16f);
         }
     }
 

@@ -192,5 +192,11 @@ namespace GoogleMobileAds.Api
                 loaded = false;
             }
         }
+
+        // A destroyed ad is released and can't be shown.
+        public void Destroy()
+        {
+            loaded = false;
+        }
     }
 }

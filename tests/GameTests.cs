@@ -286,7 +286,7 @@ public class GameTests
         Assert.Equal("New High Score", Game.bestScoreGroupe.transform.GetChild(0).GetComponent<TMPro.TextMeshProUGUI>().text);
         Assert.Equal("4", Game.bestScoreGroupe.transform.GetChild(1).GetComponent<TMPro.TextMeshProUGUI>().text);
         Assert.Equal(4, PlayerPrefs.GetInt("HighScore", 0));
-        Assert.False(Shown("action") || Shown("switch") || GameScene.Music.isPlaying);
+        Assert.False(Shown("action") || Shown("switch") || Shown("pause") || GameScene.Music.isPlaying);
         Assert.DoesNotContain("Interstitial", output.ToString());
 
         Click("home");
