@@ -102,12 +102,11 @@ namespace Torletia
             // Copia todos as informações do mesh para as estruturas temporárias
             for (int i = 0; i < mesh.triangles.Length; i++)
             {
-                int j = i;
-                vertices[j] = mesh.vertices[mesh.triangles[j]];
-                uvs[j] = mesh.uv[mesh.triangles[j]];
-                colors[j] = mesh.colors[mesh.triangles[j]];
-                normals[j] = mesh.normals[mesh.triangles[j]];
-                triangles[j] = j;
+                vertices[i] = mesh.vertices[mesh.triangles[i]];
+                uvs[i] = mesh.uv[mesh.triangles[i]];
+                colors[i] = mesh.colors[mesh.triangles[i]];
+                normals[i] = mesh.normals[mesh.triangles[i]];
+                triangles[i] = i;
             }
             // Vertices go in before triangles, since Unity rejects triangle indices past the
             // current vertex count.
