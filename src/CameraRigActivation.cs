@@ -5,7 +5,7 @@ public class CameraRigActivation : MonoBehaviour {
     public GameObject cameraRig;
 
     /// <summary>
-    /// Turns on following, presumably after an intro camera move.
+    /// Turns on following after the intro camera move.
     /// </summary>
     public void activation()
     {
